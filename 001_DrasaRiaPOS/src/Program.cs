@@ -101,8 +101,8 @@ namespace DrasaRia.POS
             else if (SQLHelper.DBType == DBSQLType.SQLite)
             {
                 string strPath = Application.StartupPath;
-                string filePath = strPath + "\\AppData\\POS.db";
-                string dbPath = strPath + "\\AppData\\POS_Init.db";
+                string filePath = Path.Combine(strPath, "AppData", "POS.db");
+                string dbPath = Path.Combine(strPath, "AppData", "POS_Init.db");
                 // The working database is made by copying POS_Init.db only when POS.db is missing,
                 // so an existing POS.db is never overwritten. If neither file exists, startup
                 // stops.
@@ -228,10 +228,9 @@ namespace DrasaRia.POS
             sb.Append(e.Exception.Message);
             sb.AppendLine();
             sb.Append(e.Exception.StackTrace);
-            // The inner exception text follows the outer stack trace directly, with no line break
-            // between them.
             if (e.Exception.InnerException != null)
             {
+                sb.AppendLine();
                 sb.Append(e.Exception.InnerException.Message);
                 sb.AppendLine();
                 sb.Append(e.Exception.InnerException.StackTrace);

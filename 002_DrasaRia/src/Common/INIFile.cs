@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace DrasaRia.Common
+{
+    /// <summary>
+    /// Sys.ini中的键
+    /// </summary>
+    public enum INIType
+    {
+        PosID,
+        PosType,
+        IsSocket,
+        SocketClientIP,
+        SocketPort,
+        ConnectionString
+    }
+
+    /// <summary>
+    /// Sys.ini中[POS]节的数据
+    /// </summary>
+    public class SysINIData
+    {
+        public string PosID { get; set; }
+        public string PosType { get; set; }
+        public bool IsSocket { get; set; }
+        public string SocketClientIP { get; set; }
+        public int SocketPort { get; set; }
+        public string ConnectionString { get; set; }
+    }
+
+    /// <summary>
+    /// 读写程序目录下的Sys.ini(托管代码,不用kernel32)
+    /// </summary>
+    public class INIFile
+    {
+        private static INIFile instance = new INIFile();
+        private readonly string path = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Sys.ini");
+
+        public static INIFile GetInstance()
+        {
+            return instance;
+        }
+
+        private List<string> ReadLines()
+        {
+            return File.Exists(path) ? new List<string>(File.ReadAllLines(path, Encoding.UTF8)) : new List<string>();
+        }
+
+        /// <summary>
+        /// 返回节中键所在的行,没有时返回-1;head为节名所在的行
+        /// </summary>
+        private int FindKey(List<string> lines, string section, INIType key, out int head)
+        {
+            head = -1;
+            for (int i = 0; i < lines.Count; i++)
+            {
+                string line = lines[i].Trim();
+                if (line.StartsWith("["))
+                {
+                    if (head >= 0)
+                    {
+                        break;
+                    }
+                    if (string.Equals(line, "[" + section + "]", StringComparison.OrdinalIgnoreCase))
+                    {
+                        head = i;
+                    }
+                }
+                else if (head >= 0 && line.StartsWith(key + "=", StringComparison.OrdinalIgnoreCase))
+                {
+                    return i;
+                }
+            }
+            return -1;
+        }
+
+        public string IniReadValue(string section, INIType key)
+        {
+            List<string> lines = ReadLines();
+            int head;
+            int i = FindKey(lines, section, key, out head);
+            return i < 0 ? "" : lines[i].Substring(lines[i].IndexOf('=') + 1).Trim();
+        }
+
+        public void IniWriteValue(string section, INIType key, string value)
+        {
+            List<string> lines = ReadLines();
+            int head;
+            int i = FindKey(lines, section, key, out head);
+            if (i >= 0)
+            {
+                lines[i] = key + "=" + value;
+            }
+            else
+            {
+                if (head < 0)
+                {
+                    head = lines.Count;
+                    lines.Add("[" + section + "]");
+                }
+                lines.Insert(head + 1, key + "=" + value);
+            }
+            File.WriteAllLines(path, lines.ToArray(), new UTF8Encoding(false));
+        }
+
+        public SysINIData GetSysINIData()
+        {
+            int port;
+            int.TryParse(IniReadValue("POS", INIType.SocketPort), out port);
+            return new SysINIData
+            {
+                PosID = IniReadValue("POS", INIType.PosID),
+                PosType = IniReadValue("POS", INIType.PosType),
+                IsSocket = IniReadValue("POS", INIType.IsSocket) == "1",
+                SocketClientIP = IniReadValue("POS", INIType.SocketClientIP),
+                SocketPort = port,
+                ConnectionString = IniReadValue("POS", INIType.ConnectionString)
+            };
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using DrasaRia.Common;
+
+namespace DrasaRia.Sockets
+{
+    public static class SocketCommon
+    {
+        public static string GetIP()
+        {
+            return SysConfig.GetLocalIP();
+        }
+    }
+}
