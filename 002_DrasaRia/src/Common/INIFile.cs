@@ -77,11 +77,10 @@ namespace DrasaRia.Common
             return -1;
         }
 
-        public string IniReadValue(string section, INIType key)
+        private string ReadValue(List<string> lines, INIType key)
         {
-            List<string> lines = ReadLines();
             int head;
-            int i = FindKey(lines, section, key, out head);
+            int i = FindKey(lines, "POS", key, out head);
             return i < 0 ? "" : lines[i].Substring(lines[i].IndexOf('=') + 1).Trim();
         }
 
@@ -108,16 +107,17 @@ namespace DrasaRia.Common
 
         public SysINIData GetSysINIData()
         {
+            List<string> lines = ReadLines();
             int port;
-            int.TryParse(IniReadValue("POS", INIType.SocketPort), out port);
+            int.TryParse(ReadValue(lines, INIType.SocketPort), out port);
             return new SysINIData
             {
-                PosID = IniReadValue("POS", INIType.PosID),
-                PosType = IniReadValue("POS", INIType.PosType),
-                IsSocket = IniReadValue("POS", INIType.IsSocket) == "1",
-                SocketClientIP = IniReadValue("POS", INIType.SocketClientIP),
+                PosID = ReadValue(lines, INIType.PosID),
+                PosType = ReadValue(lines, INIType.PosType),
+                IsSocket = ReadValue(lines, INIType.IsSocket) == "1",
+                SocketClientIP = ReadValue(lines, INIType.SocketClientIP),
                 SocketPort = port,
-                ConnectionString = IniReadValue("POS", INIType.ConnectionString)
+                ConnectionString = ReadValue(lines, INIType.ConnectionString)
             };
         }
     }
