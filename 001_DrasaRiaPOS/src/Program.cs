@@ -31,6 +31,14 @@ namespace DrasaRia.POS
         {
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
+            // The mutex is taken first, so a second copy exits before any database, INI or dialog step.
+            mutex = new Mutex(true, "DrasaRia");
+            if (!mutex.WaitOne(0, false))
+            {
+                MessageBox.Show("悦享收银已经启动,如果没有找到请按Ctrl+Alt+Delete键," + Environment.NewLine + "进入Windows任务管理器，在[进程]中找到AiBao.exe并且结束进程.", "温馨提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                Application.Exit();
+                return;
+            }
 
             //设置数据库连接方式
             SQLHelper.DBType = DBSQLType.SQLite;
@@ -174,8 +182,6 @@ namespace DrasaRia.POS
                 FrmPOSIdEdit frmposid = new FrmPOSIdEdit();
                 frmposid.StartPosition = FormStartPosition.CenterScreen;
                 frmposid.SetData(Environment.MachineName);
-                // If the POS ID dialog is cancelled, the program exits before the mutex is ever
-                // taken.
                 if (frmposid.ShowDialog() == DialogResult.OK)
                 {
                     INIFile.GetInstance().IniWriteValue("POS", INIType.PosID, frmposid.GetData());
@@ -189,21 +195,9 @@ namespace DrasaRia.POS
             }
 
             //登录
-            mutex = new Mutex(true, "DrasaRia");
-            // The mutex is created before the test, so only the first process gets ownership. A
-            // second copy shows the message and exits, after it has already run the database,
-            // store and POS ID steps above.
-            if (mutex.WaitOne(0, false))
-            {
-                Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
-                AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
-                Application.Run(new FrmLogin());
-            }
-            else
-            {
-                MessageBox.Show("悦享收银已经启动,如果没有找到请按Ctrl+Alt+Delete键," + Environment.NewLine + "进入Windows任务管理器，在[进程]中找到AiBao.exe并且结束进程.", "温馨提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                Application.Exit();
-            }
+            Application.ThreadException += new ThreadExceptionEventHandler(Application_ThreadException);
+            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            Application.Run(new FrmLogin());
         }
 
         /// <summary>
