@@ -252,11 +252,11 @@ namespace DrasaRia.POS
         public static void Socket()
         {
             SysConfig.SysINIData = INIFile.GetInstance().GetSysINIData();
-            if (SysConfig.SysINIData.IsSocket.ToString() != null && SysConfig.SysINIData.IsSocket && INIFile.GetInstance().GetSysINIData().SocketClientIP != null && !string.IsNullOrEmpty(INIFile.GetInstance().GetSysINIData().SocketClientIP.ToString()))
+            if (SysConfig.SysINIData.IsSocket && !string.IsNullOrEmpty(INIFile.GetInstance().GetSysINIData().SocketClientIP))
             {
                 SocketClient.CreteClient(SysConfig.SocketClienIP, SysConfig.SocketPort);
             }
-            else if (SysConfig.SysINIData.IsSocket.ToString() != null && SysConfig.SysINIData.IsSocket)
+            else if (SysConfig.SysINIData.IsSocket)
             {
                 string ip = SocketCommon.GetIP();
                 if (!string.IsNullOrEmpty(ip))
