@@ -15,9 +15,9 @@ using Xunit;
 namespace DrasaRia.Tests
 {
     // 共用Sys.ini和SQLHelper的静态设置,所以放在一个类里顺序执行
-    public class JobTests
+    public class DrasaRiaTests
     {
-        public JobTests()
+        public DrasaRiaTests()
         {
             // 每个测试用一份新的POS_Init.db
             string db = Path.GetTempFileName();
